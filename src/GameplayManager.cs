@@ -139,7 +139,7 @@ public class GameplayManager : MonoBehaviour
 
 		var cargoIndex = Random.Range(0, dockCandidates.Count);
 		var randomDockIndex = dockCandidates[cargoIndex];
-		docks[randomDockIndex].RequiredCargo = cargo;
+		docks[randomDockIndex].RequiredCargo = cargo.Copy();
 	}
 
 	public void WinGame()
