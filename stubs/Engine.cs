@@ -212,15 +212,8 @@ namespace UnityEngine
 
 		static void EndFrame()
 		{
-			foreach (var o in pendingDestroy)
+			foreach (GameObject gameObject in pendingDestroy)
 			{
-				var gameObject = o as GameObject;
-				if (gameObject == null)
-				{
-					o.destroyed = true;
-					(o as Component)?.gameObject.components.Remove((Component)o);
-					continue;
-				}
 				MarkDestroyed(gameObject);
 				objects.Remove(gameObject);
 			}
@@ -259,7 +252,7 @@ namespace UnityEngine
 
 		static void Send(MonoBehaviour behaviour, string message, params object[] args)
 		{
-			if (!IsLive(behaviour.gameObject) || behaviour.destroyed)
+			if (!IsLive(behaviour.gameObject))
 			{
 				return;
 			}
