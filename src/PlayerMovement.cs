@@ -38,9 +38,7 @@ public class PlayerMovement : MonoBehaviour
 		{
 			audioController.StartThrust();
 			Vector2 acceleration = playerTransform.right * this.acceleration;
-			// Added per frame without deltaTime, so acceleration grows with frame rate; the clamp
-			// below caps it.
-			movementVector += acceleration;
+			movementVector += acceleration * Time.deltaTime;
 			isBreaking = false;
 		}
 		else

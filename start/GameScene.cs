@@ -84,7 +84,7 @@ public static class GameScene
 
 		Set(cargoHold, "log", log, "cargoDropper", dropper, "logsOnLoad", Lines("Loaded #NAME."),
 			"logsOnFind", Lines("Lost cargo found. Holding position to bring it in."), "logsOnPickup", Lines("#NAME is back in the hold."));
-		Set(movement, "inputManager", input, "playerTransform", Ship.transform, "turningSpeed", 90f, "playerFuel", fuel,
+		Set(movement, "inputManager", input, "playerTransform", Ship.transform, "turningSpeed", 90f, "acceleration", 60f, "playerFuel", fuel,
 			"log", log, "logOnBraking", Lines("Full stop."), "audioController", audio);
 		Set(fuel, "playerCollider", shipCollider, "uiManager", ui, "inputManager", input, "gameplayManager", gameplay, "log", log,
 			"logOnNoDock", Lines("No dock here to buy fuel from."), "logOnNoMoney", Lines("Not enough coins for fuel."), "audioController", audio);
