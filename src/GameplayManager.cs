@@ -137,8 +137,8 @@ public class GameplayManager : MonoBehaviour
 			}
 		}
 
-		var cargoIndex = Random.Range(0, dockCandidates.Count);
-		var randomDockIndex = dockCandidates[cargoIndex];
+		var candidateIndex = Random.Range(0, dockCandidates.Count);
+		var randomDockIndex = dockCandidates[candidateIndex];
 		docks[randomDockIndex].RequiredCargo = cargo.Copy();
 	}
 
