@@ -63,12 +63,10 @@ public class GameplayManager : MonoBehaviour
 		player.transform.position = startingDock.transform.position;
 
 		var cargoHold = player.GetComponent<PlayerCargoHold>();
-		var startingCargo = new List<Cargo>();
 
 		for (int i = 0; i < startingCargoCount; i++)
 		{
 			var cargo = AddCargoToPlayer(cargoHold);
-			startingCargo.Add(cargo);
 
 			// Each starting cargo goes to a different free dock other than the start; needs
 			// dockCount of at least startingCargoCount plus one, or no candidate is left and
